@@ -117,7 +117,8 @@ namespace utd
             indexFolderFullPath = Path.Combine(namedFolderFullPath, indexFolderFullPath);
             if (!Directory.Exists(indexFolderFullPath)) Directory.CreateDirectory(indexFolderFullPath);
 
-            String AppPath = utd.Properties.Settings.Default.GetVideoIdsAppPath;
+            // A relative helper path is taken from utd.exe's own folder, where the build puts it.
+            String AppPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, utd.Properties.Settings.Default.GetVideoIdsAppPath);
 
             if (log.IsInfoEnabled) log.Info("Page Starting from " + RootLink); 
 

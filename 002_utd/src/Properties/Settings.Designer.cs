@@ -87,8 +87,7 @@ namespace utd.Properties {
         
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute(@"C:\Documents and Settings\brivenia\My Documents\Visual Studio 2005\Projects\YouTubeDown" +
-            @"load\GetPageVideoIds\bin\Debug\GetPageVideoIds.exe")]
+        [global::System.Configuration.DefaultSettingValueAttribute("GetPageVideoIds.exe")]
         public string GetVideoIdsAppPath {
             get {
                 return ((string)(this["GetVideoIdsAppPath"]));
