@@ -39,9 +39,9 @@ namespace tests
             if (site != null) info.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + site.Port;
             using (Process p = Process.Start(info))
             {
-                string output = p.StandardOutput.ReadToEnd();
-                Assert.True(p.WaitForExit(120000), exe + " did not exit");
-                return output;
+                if (!p.WaitForExit(120000)) p.Kill();
+                Assert.True(p.HasExited && p.ExitCode == 0, exe + " did not exit by itself");
+                return p.StandardOutput.ReadToEnd();
             }
         }
     }
