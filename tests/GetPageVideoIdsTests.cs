@@ -11,7 +11,8 @@ namespace tests
         {
             string work = Run.NewFolder();
             File.WriteAllText(Path.Combine(work, "page.html"),
-                "<a href=\"/watch?v=first\">First Video</a>"
+                "<iframe src=\"frame.html\"></iframe>"
+                + "<a href=\"/watch?v=first\">First Video</a>"
                 + "<a href=\"/watch?v=second&amp;t=5\">Second Video</a>"
                 + "<a href=\"/watch?v=thumb\"><img src=\"thumb.jpg\"></a>"
                 + "<a href=\"/watch?v=all\"> Play All Videos </a>"

@@ -60,6 +60,9 @@ namespace GetPageVideoIds
                 log.Debug("Opened Web Page: " + e.Url);
             }
             WebBrowser wb = sender as WebBrowser;
+            // The event is raised for each frame of the page too, before the page itself is
+            // complete; only the page's own completion is read.
+            if (wb != null && e.Url != wb.Url) return;
             if (wb != null)
             {
                 string key = Properties.Settings.Default.VideoIdKey;

@@ -142,6 +142,7 @@ namespace utd
                 // Pages are processed one at a time: the helper must finish writing its .ph files
                 // before the next page starts and before the index folder is listed below.
                 p.WaitForExit();
+                p.Dispose();
             }
 
             // Each .ph file in the index folder stands for one video to fetch; its name without
@@ -447,6 +448,7 @@ namespace utd
             
             p.Start();
             p.WaitForExit();
+            p.Dispose();
            
             if(log.IsInfoEnabled) log.Info("\tFinish " + System.DateTime.Now.ToLongTimeString());
 
@@ -544,11 +546,16 @@ namespace utd
                     //Convert Stream to String
                     System.Text.Encoding enc = System.Text.Encoding.GetEncoding("utf-8");
                     StreamReader loResponseStream = new StreamReader(responseStream, enc);
-                    result = loResponseStream.ReadToEnd();
-
-                    loResponseStream.Close();
                     HttpStatusCode eStatusCode = webResponse.StatusCode;
-                    webResponse.Close();
+                    try
+                    {
+                        result = loResponseStream.ReadToEnd();
+                    }
+                    finally
+                    {
+                        loResponseStream.Close();
+                        webResponse.Close();
+                    }
                     // The body is read before the status is checked, and the check then throws for
                     // any status other than 200 OK, so a 2xx or 3xx reply that GetResponse
                     // accepted is still reported as a failure.

@@ -29,15 +29,18 @@ namespace GetPageVideoIds
 
         public HtmlDocument Document { get; private set; }
 
+        public Uri Url { get; private set; }
+
         public event WebBrowserDocumentCompletedEventHandler DocumentCompleted;
 
         /// <summary>
         /// Loads the page, then raises DocumentCompleted through the message loop, after this
-        /// call has returned, as the control does.
+        /// call has returned, as the control does: first once for each of the page's frames, while
+        /// the page's own document is still empty, then once for the page.
         /// </summary>
         public void Navigate(string urlString)
         {
-            Uri url = new Uri(urlString);
+            Url = new Uri(urlString);
             HtmlAgilityPack.HtmlDocument page = new HtmlAgilityPack.HtmlDocument();
             using (WebClient client = new WebClient())
             {
@@ -45,21 +48,33 @@ namespace GetPageVideoIds
                 // with no links.
                 try
                 {
-                    page.LoadHtml(client.DownloadString(url));
+                    page.LoadHtml(client.DownloadString(Url));
                 }
                 catch (WebException)
                 {
                 }
             }
-            Document = new HtmlDocument(page);
+            Document = new HtmlDocument(new HtmlAgilityPack.HtmlDocument());
+            foreach (HtmlNode frame in page.DocumentNode.Descendants("iframe"))
+            {
+                Complete(new Uri(Url, frame.GetAttributeValue("src", String.Empty)), null);
+            }
+            Complete(Url, page);
+        }
+
+        private void Complete(Uri url, HtmlAgilityPack.HtmlDocument page)
+        {
             SynchronizationContext.Current.Post(state =>
             {
+                if (page != null) Document = new HtmlDocument(page);
                 if (DocumentCompleted != null) DocumentCompleted(this, new WebBrowserDocumentCompletedEventArgs(url));
             }, null);
         }
 
+        /// <summary>A disposed browser raises no more events.</summary>
         public void Dispose()
         {
+            DocumentCompleted = null;
         }
     }
 
