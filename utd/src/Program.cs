@@ -188,11 +188,11 @@ namespace utd
                 }
 
                 if (log.IsInfoEnabled) log.Info(String.Format("Download Video Id: {0}", video_id));
-                String downdloadedFilename = string.Empty;
+                String downloadedFilename = string.Empty;
                 try
                 {
                     if (log.IsInfoEnabled) log.Info("\tBegin " + System.DateTime.Now.ToLongTimeString());
-                    downdloadedFilename = DownloadVideo(video_id);
+                    downloadedFilename = DownloadVideo(video_id);
                     if (log.IsInfoEnabled) log.Info("\tFinish " + System.DateTime.Now.ToLongTimeString());
 
                     //erase the source file
@@ -215,14 +215,14 @@ namespace utd
                     !File.Exists(Converter.Trim()))
                 { 
                     //Rename the Video file, no conversion
-                    outputFilename = downdloadedFilename;
+                    outputFilename = downloadedFilename;
                 }
                 else
                 {
                     if (log.IsInfoEnabled) log.Info("Converter: "); 
                     if (log.IsInfoEnabled) log.Info(String.Format("\tAppPath: {0}", Converter));
                     
-                    outputFilename = ConvertVideo(downdloadedFilename);
+                    outputFilename = ConvertVideo(downloadedFilename);
                 }
 
 
@@ -326,20 +326,20 @@ namespace utd
 
         private static Video YouTubeWrapperGetVideo(string video_id)
         {
-            string geDeveloperId = utd.Properties.Settings.Default.YouTubeDeveloperID.Trim();
+            string developerId = utd.Properties.Settings.Default.YouTubeDeveloperID.Trim();
             // Only the built-in placeholder id is rationed. Each call uses one of 1000 lookups,
             // and once the count drops below zero an empty developer id is passed to the wrapper
             // instead.
-            if (geDeveloperId == "YOUR_YOUTUBE_DEVELOPER_ID")
+            if (developerId == "YOUR_YOUTUBE_DEVELOPER_ID")
             {
                 DeveloperIdUsageCount--;
                 if(log.IsInfoEnabled) log.Info("The built-in YouTube DeveloperID can only be used on 1000 videos at a time. To raise the limit you need to get your own DeveloperID.");
                 if (log.IsInfoEnabled) log.Info("Readme1st.rtf for details.");
                 if (DeveloperIdUsageCount < 0)
-                    geDeveloperId = "";
+                    developerId = "";
             }
 
-            YouTube yt = new YouTube(geDeveloperId);
+            YouTube yt = new YouTube(developerId);
             Video v = null;
             try
             {
@@ -545,15 +545,15 @@ namespace utd
                     Stream responseStream = webResponse.GetResponseStream();
                     //Convert Stream to String
                     System.Text.Encoding enc = System.Text.Encoding.GetEncoding("utf-8");
-                    StreamReader loResponseStream = new StreamReader(responseStream, enc);
+                    StreamReader responseReader = new StreamReader(responseStream, enc);
                     HttpStatusCode eStatusCode = webResponse.StatusCode;
                     try
                     {
-                        result = loResponseStream.ReadToEnd();
+                        result = responseReader.ReadToEnd();
                     }
                     finally
                     {
-                        loResponseStream.Close();
+                        responseReader.Close();
                         webResponse.Close();
                     }
                     // The body is read before the status is checked, and the check then throws for
