@@ -30,8 +30,7 @@ namespace GetPageVideoIds
                     log.Debug(String.Format("Argument: {0} {1}", args[1], args[2]));
                 }
 
-                string outputFolder = string.Empty;
-                outputFolder = args[2];
+                string outputFolder = args[2];
                 // The index folder must be set before navigation, because the static SaveVideoId
                 // reads it. For example "C:\out" gives "C:\out\Index".
                 indexFolder = Path.Combine(outputFolder, Properties.Settings.Default.IndexFolder);
@@ -98,8 +97,7 @@ namespace GetPageVideoIds
                             len = href.Length - stop;
                         }
                         string video_id = href.Substring(stop, len);
-                        string text = string.Empty;
-                        text = element.InnerText;
+                        string text = element.InnerText;
                         // Duplicate ids keep the title of the first link found.
                         if (!Videos.ContainsKey(video_id))
                         {

@@ -30,10 +30,9 @@ namespace utd
         /// <returns>int</returns>
         private static int GetLastPageNum(string rootUrl, int page)
         {
-            string targetUrl = string.Empty;
             // The page parameter is appended with '&', so rootUrl must already carry a query
             // string.
-            targetUrl = string.Format("{0}&page={1}", rootUrl, page);
+            string targetUrl = string.Format("{0}&page={1}", rootUrl, page);
 
             string source = string.Empty;
             

@@ -21,7 +21,6 @@ using YouTubeDotNet;
 namespace utd
 {
     using log4net;
-    using System;
     using System.Diagnostics;
     using System.Reflection;
 
@@ -113,8 +112,7 @@ namespace utd
             if (!Directory.Exists(namedFolderFullPath)) Directory.CreateDirectory(namedFolderFullPath);
             // The index folder setting is a path relative to the named folder, so each named
             // folder keeps its own .ph, .flv and .cvt working files.
-            indexFolderFullPath = utd.Properties.Settings.Default.IndexFolder;
-            indexFolderFullPath = Path.Combine(namedFolderFullPath, indexFolderFullPath);
+            indexFolderFullPath = Path.Combine(namedFolderFullPath, utd.Properties.Settings.Default.IndexFolder);
             if (!Directory.Exists(indexFolderFullPath)) Directory.CreateDirectory(indexFolderFullPath);
 
             // A relative helper path is taken from utd.exe's own folder, where the build puts it.
@@ -514,10 +512,9 @@ namespace utd
                 request.ContentType = "application/x-www-form-urlencoded";
                 if (data != null)
                 {
-                    byte[] bytes = null;
                     // The body is encoded as ASCII, so the posted data must already be
                     // URL-encoded; any non-ASCII characters would become '?'.
-                    bytes = System.Text.Encoding.ASCII.GetBytes(data);
+                    byte[] bytes = System.Text.Encoding.ASCII.GetBytes(data);
                     request.ContentLength = bytes.Length;
                     Stream requestStream = request.GetRequestStream();
                     requestStream.Write(bytes, 0, bytes.Length);
